@@ -1,0 +1,12 @@
+public enum BoostType
+{
+	Paw,
+	Scoop,
+	Duster,
+	Laser,
+	Swap,
+	blockSwap,
+	Mouse,
+	Dynamite,
+	YarnBall
+}

@@ -1,0 +1,10 @@
+public enum GameState
+{
+	Map,
+	PrepareGame,
+	Playing,
+	PreWin,
+	Win,
+	PreFailed,
+	GameOver
+}

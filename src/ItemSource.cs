@@ -1,0 +1,8 @@
+public enum ItemSource
+{
+	none,
+	mapChest,
+	coinShop,
+	facebookConnectionReward,
+	welcomePackageChest
+}

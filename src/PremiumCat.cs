@@ -1,0 +1,5 @@
+public enum PremiumCat
+{
+	Halloween,
+	Welcome
+}

@@ -1,0 +1,5 @@
+public enum RewardSprites
+{
+	Coins,
+	Lifes
+}

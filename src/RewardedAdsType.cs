@@ -1,0 +1,7 @@
+public enum RewardedAdsType
+{
+	GetCoins,
+	GetRandomBooster,
+	GetMemoryModeCoins,
+	RetryCTC
+}
