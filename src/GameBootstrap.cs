@@ -14,7 +14,9 @@ public static class GameBootstrap
 		{
 			GameObject prefab = (GameObject)Resources.Load(path);
 			prefab.SetActive(false);
-			roots.Add(Object.Instantiate(prefab));
+			GameObject root = Object.Instantiate(prefab);
+			root.name = prefab.name;
+			roots.Add(root);
 			prefab.SetActive(true);
 		}
 		GameObject context = new GameObject("SceneContext");

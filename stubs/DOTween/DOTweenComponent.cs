@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public sealed class DOTweenComponent : MonoBehaviour
+	sealed class DOTweenComponent : MonoBehaviour
 	{
 		void Update() => DOTween.Update(Time.deltaTime);
 

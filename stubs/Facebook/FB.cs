@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK: app events (recorded in FB.LoggedEvents), log-in, the invitable friends and app requests.
+// Stand-in for the Facebook SDK: app events (recorded in FB.LoggedEvents), log-in, the Graph paths of s_Graph (data files) and app requests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,8 @@ namespace Facebook.Unity
 			new List<(string, float?, Dictionary<string, object>)>();
 		static AccessToken s_Token;
 		static int s_Requests;
+		static readonly Dictionary<string, string> s_Graph = new Dictionary<string, string>
+			{ ["/me"] = "Me", ["/me/friends"] = "Friends", ["/me/invitable_friends"] = "InvitableFriends" };
 
 		public static bool IsLoggedIn => s_Token != null;
 
@@ -52,10 +54,10 @@ namespace Facebook.Unity
 			var result = new Result();
 			if (!IsLoggedIn)
 				result.Error = "An active access token must be used to query information about the current user.";
-			else if (path != "/me/invitable_friends" || method != HttpMethod.GET)
+			else if (method != HttpMethod.GET || !s_Graph.TryGetValue(path, out string file))
 				result.Error = "Unsupported " + method + " request: " + path;
 			else
-				result.RawResult = Friends()?.ToString(Formatting.None) ?? "{\"data\":[]}";
+				result.RawResult = Data(file)?.ToString(Formatting.None) ?? "{\"data\":[]}";
 			Reply(callback, result);
 		}
 
@@ -63,7 +65,7 @@ namespace Facebook.Unity
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			string[] ids = to?.ToArray() ?? new string[0];
-			var known = (Friends()?["data"] as JArray ?? new JArray()).Select(f => (string)f["id"]).ToList();
+			var known = (Data("InvitableFriends")?["data"] as JArray ?? new JArray()).Select(f => (string)f["id"]).ToList();
 			string unknown = ids.FirstOrDefault(id => !known.Contains(id));
 			var result = new Result();
 			if (!IsLoggedIn)
@@ -77,9 +79,9 @@ namespace Facebook.Unity
 			Reply(callback, result);
 		}
 
-		static JObject Friends()
+		static JObject Data(string name)
 		{
-			TextAsset file = Resources.Load<TextAsset>("Facebook/InvitableFriends");
+			TextAsset file = Resources.Load<TextAsset>("Facebook/" + name);
 			string root = Path.Combine(AppContext.BaseDirectory, "Resources").Replace('\\', '/');
 			return file != null ? JObject.Parse(file.text.Replace("{resources}", root)) : null;
 		}

@@ -28,7 +28,7 @@ namespace Facebook.Unity
 		public string TokenString { get; internal set; }
 	}
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET }
 
 	public static class AppEventName
 	{

@@ -77,7 +77,7 @@ namespace UnityEngine
 				var list = new List<FieldInfo>();
 				for (Type t = type; t != null && t != typeof(Object) && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+						if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
 							list.Add(f);
 				return s_Fields[type] = list.ToArray();
 			}
@@ -93,7 +93,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsOwn(Type t) => t.IsSerializable && !t.IsAbstract && !t.IsInterface && t.Namespace?.StartsWith("System") != true;
+		internal static bool IsOwn(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsInterface && t.Namespace?.StartsWith("System") != true
+			&& (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null);
 
 		static object CopyValue(object v, Type t, Dictionary<Object, Object> map, int depth)
 		{

@@ -16,6 +16,7 @@ namespace Zenject
 			public object Id, Instance;
 		}
 
+		static readonly Dictionary<Type, List<(FieldInfo, InjectAttribute)>> s_Fields = new Dictionary<Type, List<(FieldInfo, InjectAttribute)>>();
 		internal readonly List<Binding> bindings = new List<Binding>();
 
 		public Binder<T> Bind<T>() => Add<T>(typeof(T));
@@ -37,10 +38,18 @@ namespace Zenject
 
 		public void Inject(object target)
 		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.GetCustomAttribute<InjectAttribute>() is InjectAttribute a)
-						f.SetValue(target, Resolve(f.FieldType, a.Id, t.Name + "." + f.Name));
+			Type type = target.GetType();
+			if (!s_Fields.TryGetValue(type, out var fields))
+			{
+				fields = new List<(FieldInfo, InjectAttribute)>();
+				for (Type t = type; t != null; t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (f.GetCustomAttribute<InjectAttribute>() is InjectAttribute a)
+							fields.Add((f, a));
+				s_Fields[type] = fields;
+			}
+			foreach (var (f, a) in fields)
+				f.SetValue(target, Resolve(f.FieldType, a.Id, f.DeclaringType.Name + "." + f.Name));
 		}
 
 		internal object Get(Binding b)
