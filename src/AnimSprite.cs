@@ -27,7 +27,7 @@ public class AnimSprite : MonoBehaviour
             m_spriteIndex = i;
     }
 
-    public void SetSprites(Sprite[] sprites)
+    public void SetSprites(params Sprite[] sprites)
     {
         m_sprites = sprites;
     }

@@ -9,6 +9,7 @@ public static class GameBootstrap
 	[RuntimeInitializeOnLoadMethod]
 	private static void StartGame()
 	{
+		OBTETEC.GameLoop.Reset();
 		List<GameObject> roots = new List<GameObject>();
 		foreach (string path in JsonConvert.DeserializeObject<string[]>(Resources.Load<TextAsset>("Scene").text))
 		{

@@ -4,5 +4,8 @@ public enum ItemSource
 	mapChest,
 	coinShop,
 	facebookConnectionReward,
-	welcomePackageChest
+	welcomePackageChest,
+	inviteFriendsReward,
+	challengeReward,
+	christmasPackageChest
 }

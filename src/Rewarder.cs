@@ -87,8 +87,7 @@ public abstract class Rewarder : Menu
     }
 
     /// <summary>
-    /// Squashes to 0.1 width and back; OnStepComplete runs the callback at the midpoint and again
-    /// at the end.
+    /// Squashes to 0.1 width and back; the callback runs once, at the midpoint.
     /// </summary>
     public Sequence Turn(Transform t, Action callback)
     {
@@ -96,6 +95,7 @@ public abstract class Rewarder : Menu
         Sequence seq = DOTween.Sequence();
         seq.Append(t.DOScaleX(0.1f, 0.1f)).SetLoops(2,LoopType.Yoyo).OnStepComplete(() => {
             callback.Invoke();
+            callback = delegate { };
         });
 
         return seq;

@@ -384,7 +384,7 @@ public class ShopManager : MonoBehaviour
 
         // Rebuilds the shop so conditions that just changed, such as one-shot keys, hide the items
         // already bought.
-        MenuManager.Instance.GetMenu<ShopMenu>().RefreshShopContents();
+        if (MenuManager.Instance.IsOpen<ShopMenu>()) MenuManager.Instance.GetMenu<ShopMenu>().RefreshShopContents();
     }
 
     void ApplyItems(ShopTileData _TileData)

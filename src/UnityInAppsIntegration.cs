@@ -10,9 +10,9 @@ using UnityEngine.Purchasing.Extension;
 public class UnityInAppsIntegration : MonoBehaviour, IStoreListener
 {
     // Product identifiers for all purchasable items
-    public const string WelcomePackageInAppID = "com.miverel.kittyjourney.coinspack7";
+    public const string WelcomePackageInAppID = "com.ralralorgame.kittyjourney.coinspack7";
     public const string FakeWelcomePackageInAppID = "com.miverel.kittyjourney.coinspack4";
-    public const string ChristmasPackageInAppID = "com.miverel.kittyjourney.christmaspackage";
+    public const string ChristmasPackageInAppID = "com.ralralorgame.kittyjourney.christmaspackage";
     public const string FakeChristmasPackageInAppID = "com.miverel.kittyjourney.fakepack1";
     
     public static UnityInAppsIntegration Instance;
@@ -246,7 +246,7 @@ public class UnityInAppsIntegration : MonoBehaviour, IStoreListener
         var headers = new Dictionary<string, string>();
         headers.Add("Content-Type", "application/json");
 
-        using (WWW www = new WWW("http://203.0.113.19:3004", encoding.GetBytes(MiniJson.JsonEncode(res)), headers))
+        using (WWW www = new WWW(GameSettings.Get("ReceiptValidationUrl"), encoding.GetBytes(MiniJson.JsonEncode(res)), headers))
         {
             yield return www;
             if (!System.String.IsNullOrEmpty(www.error))

@@ -1,0 +1,4 @@
+public interface IAvatarLoader
+{
+	void ShowPicture();
+}

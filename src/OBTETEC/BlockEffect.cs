@@ -1,0 +1,4 @@
+namespace OBTETEC
+{
+public enum BlockEffect { None, Bubble, Pumpkin1, Cage }
+}

@@ -1,0 +1,4 @@
+namespace OBTETEC
+{
+public enum BlockSpaceType { Normal, Ghost, Blocking }
+}

@@ -1,0 +1,6 @@
+namespace OBTETEC
+{
+public class Catnip : Block
+{
+}
+}

@@ -1,0 +1,4 @@
+namespace OBTETEC
+{
+public enum EFinalAction { Collect, PopBubbleAndCollect, Destroy }
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class ShopContents
+{
+	public List<ShopTileData> tiles;
+}

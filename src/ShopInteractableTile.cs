@@ -1,0 +1,6 @@
+using UnityEngine.UI;
+
+public class ShopInteractableTile : ShopTile
+{
+	public Button MainActionButton;
+}

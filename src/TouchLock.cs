@@ -1,0 +1,4 @@
+public class TouchLock
+{
+	public bool IsLocked;
+}

@@ -1,0 +1,9 @@
+public class TouchLockSingletonAdapter : MonoBehaviourSingleton<TouchLockSingletonAdapter>
+{
+	public TouchLock TouchLock { get; private set; }
+
+	private void Awake()
+	{
+		TouchLock = new TouchLock();
+	}
+}
