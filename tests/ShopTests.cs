@@ -92,6 +92,7 @@ public class ShopTests : GameTest, IDisposable
 	static void ClaimChest(int cards)
 	{
 		Assert.True(Menus.IsOpen<GenericChest>());
+		Engine.Run(3f);
 		Engine.Send("Rewards/Menus/GenericChest", "ClickClaimButtonOrOverlay");
 		Engine.Run(30f);
 		Assert.Equal(cards, Names("Rewards/Menus/GenericChest/m_cardsRoot").Count);

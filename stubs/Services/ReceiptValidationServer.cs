@@ -1,6 +1,7 @@
 // Stand-in for the receipt validation server: a loopback listener at the ReceiptValidationUrl setting that answers every receipt "not valid".
 using System.Net;
 using System.Text;
+using System.Threading;
 
 public static class ReceiptValidationServer
 {
@@ -13,15 +14,15 @@ public static class ReceiptValidationServer
 		s_Listener = new HttpListener();
 		s_Listener.Prefixes.Add(GameSettings.Get("ReceiptValidationUrl").TrimEnd('/') + "/");
 		s_Listener.Start();
-		Serve();
+		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
-	static async void Serve()
+	static void Serve()
 	{
+		byte[] body = Encoding.UTF8.GetBytes("not valid");
 		while (true)
 		{
-			HttpListenerContext context = await s_Listener.GetContextAsync();
-			byte[] body = Encoding.UTF8.GetBytes("not valid");
+			HttpListenerContext context = s_Listener.GetContext();
 			context.Response.StatusCode = 400;
 			context.Response.OutputStream.Write(body, 0, body.Length);
 			context.Response.Close();
