@@ -8,49 +8,11 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-public class ShopTests : GameTest, IDisposable
+public class ShopTests : GameTest
 {
 	const string Id = "com.ralralorgame.kittyjourney.";
-	static readonly Dictionary<string, string> s_Saved = new Dictionary<string, string>();
-
-	// Runs before GameTest starts the game, so each test is a fresh launch.
-	readonly bool m_Fresh = FreshLaunch();
-
-	// The store, the map listeners and the game state are statics that outlive a scene; a new launch has none of them.
-	static bool FreshLaunch()
-	{
-		const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
-		typeof(UnityInAppsIntegration).GetField("m_StoreController", statics).SetValue(null, null);
-		typeof(UnityInAppsIntegration).GetField("m_StoreExtensionProvider", statics).SetValue(null, null);
-		typeof(GameLoop).GetField("OnMapState", statics).SetValue(null, null);
-		typeof(GameLoop).GetField("s_State", statics).SetValue(null, GameState.Map);
-		return true;
-	}
-
-	public void Dispose()
-	{
-		foreach (KeyValuePair<string, string> s in s_Saved)
-			GameSettings.Set(s.Key, s.Value);
-		s_Saved.Clear();
-	}
-
-	static void Set(string key, string value)
-	{
-		if (!s_Saved.ContainsKey(key))
-			s_Saved[key] = GameSettings.Get(key);
-		GameSettings.Set(key, value);
-	}
-
-	static void Restart()
-	{
-		Engine.Reset();
-		FreshLaunch();
-		Engine.Start(typeof(GameInstaller).Assembly);
-		Engine.Run(1f);
-	}
-
 	// A catalogue server folder of this test holding the given shop.json (none for null).
-	static void Server(string catalogue)
+	void Server(string catalogue)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "shop-tests");
 		if (Directory.Exists(dir))
@@ -59,8 +21,8 @@ public class ShopTests : GameTest, IDisposable
 		if (catalogue != null)
 			File.WriteAllText(Path.Combine(dir, ShopHelper.m_downloadRoute), catalogue);
 		File.Delete(Application.persistentDataPath + "/" + ShopHelper.m_localFileName);
-		Set("ShopServerUrl", "file://" + dir);
-		Restart();
+		Setting("ShopServerUrl", "file://" + dir);
+		Launch();
 	}
 
 	static MenuManager Menus => MenuManager.Instance;
@@ -127,7 +89,7 @@ public class ShopTests : GameTest, IDisposable
 	[Fact]
 	public void ShopWithoutConnectionShowsThePopup()
 	{
-		Set("ConnectionCheckUrl", "http://127.0.0.1:9/");
+		Setting("ConnectionCheckUrl", "http://127.0.0.1:9/");
 		ShopManager.Instance.ShowShopMenu();
 		Engine.Run(1f);
 		Assert.True(Menus.IsOpen<NoConnectionPopup>());
@@ -197,9 +159,9 @@ public class ShopTests : GameTest, IDisposable
 	[Fact]
 	public void ChristmasPackageIsQueuedAtStartAndGivesItsRewards()
 	{
-		Set("ChristmasPackageStart", "01-01");
-		Set("ChristmasPackageEnd", "12-31");
-		Restart();
+		Setting("ChristmasPackageStart", "01-01");
+		Setting("ChristmasPackageEnd", "12-31");
+		Launch();
 		Assert.True(Menus.IsOpen<ChristmasPackageMenu>());
 		Assert.Contains("m_Price \"$7.99\"", Engine.Screen());
 		Assert.Equal(new[] { "Offer8" }, Names("Shop/HomeOffers"));

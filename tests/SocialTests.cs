@@ -7,11 +7,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SocialTests : GameTest, IDisposable
+public class SocialTests : GameTest
 {
 	const string Window = "Social/Menus/PlayWithFriendsWindow/";
 	static readonly string s_Friends = Path.Combine(AppContext.BaseDirectory, "Resources", "Facebook", "InvitableFriends.json");
-	readonly string m_TitleId = GameSettings.Get("PlayFabTitleId");
 	readonly string m_FriendsText = File.ReadAllText(s_Friends);
 
 	public SocialTests()
@@ -20,10 +19,9 @@ public class SocialTests : GameTest, IDisposable
 		FB.LoggedEvents.Clear();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		GameSettings.Set("PlayFabTitleId", m_TitleId);
-		GameSettings.Set("DeviceJailBroken", "false");
+		base.Dispose();
 		File.WriteAllText(s_Friends, m_FriendsText);
 	}
 
@@ -167,10 +165,8 @@ public class SocialTests : GameTest, IDisposable
 	[Fact]
 	public void EmptyTitleIdFailsBothLogInsAndShowsNoConnection()
 	{
-		GameSettings.Set("PlayFabTitleId", "");
-		Engine.Reset();
-		Engine.Start(typeof(GameInstaller).Assembly);
-		Engine.Run(1f);
+		Setting("PlayFabTitleId", "");
+		Launch();
 		Assert.Null(NetworkManager.UserID);
 		Assert.True(NetworkManager.Instance.SilentLogginDone);
 		Login();
@@ -199,7 +195,7 @@ public class SocialTests : GameTest, IDisposable
 	[InlineData(true, 2)]
 	public void AnalyticsEventsCarryParametersButNoPurchasesWhenJailbroken(bool jailbroken, int count)
 	{
-		GameSettings.Set("DeviceJailBroken", jailbroken ? "true" : "false");
+		Setting("DeviceJailBroken", jailbroken ? "true" : "false");
 		FacebookAnalyticsEvents.LogCompletedTutorialEvent(3, true);
 		FacebookAnalyticsEvents.LogAchievedLevelEvent(7);
 		FacebookAnalyticsEvents.LogInitiatedCheckoutEvent("coins_1", "EUR", 1.99f);
