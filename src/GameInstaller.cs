@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
+using OBTETEC;
+using OBTETEC.Charms;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -7,34 +11,36 @@ public class GameInstaller : MonoInstaller
 {
 	public override void InstallBindings()
 	{
-		// board
-		Container.BindInstance(InScene<CatAnimController>());
-		Container.BindInstance(InScene<FXManager>());
-		Container.BindInstance(InScene<SFXManager>());
-		// flow
-		// rewards
-		Container.BindInstance(InScene<StarInventory>());
-		Container.BindInstance(InScene<StarChestView>());
-		Container.BindInstance(InScene<StarChestPopupView>());
-		Container.BindInstance(InScene<OBTETEC.HudCharmBehaviour>());
-		Container.BindInstance(InScene<SpriteDatabase>());
-		var json = new Newtonsoft.Json.JsonSerializerSettings { TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto };
-		Container.BindInstance(Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.List<OBTETEC.Charms.Charm>>(Resources.Load<TextAsset>("Charms").text));
-		Container.Bind<OBTETEC.Charms.CharmManager>().AsSingle();
-		Container.Bind<LootManager>().AsSingle();
-		foreach (var pool in Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<Rarity, Loot[]>>(Resources.Load<TextAsset>("Loot").text, json))
-			foreach (Loot loot in pool.Value)
-				Container.BindInstance(loot).WithId(pool.Key);
-		// shop
-		foreach (CanvasLayerModifier modifier in SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<CanvasLayerModifier>(true)))
+		Container.BindInstance(InScene<CatAnimController>().First());
+		Container.BindInstance(InScene<FXManager>().First());
+		Container.BindInstance(InScene<SFXManager>().First());
+		Container.BindInstance(InScene<StarInventory>().First());
+		Container.BindInstance(InScene<StarChestView>().First());
+		Container.BindInstance(InScene<StarChestPopupView>().First());
+		Container.BindInstance(InScene<HudCharmBehaviour>().First());
+		Container.BindInstance(InScene<SpriteDatabase>().First());
+		foreach (CanvasLayerModifier modifier in InScene<CanvasLayerModifier>())
+		{
 			Container.BindInstance(modifier).WithId(modifier.name);
+		}
+
+		Container.BindInstance(JsonConvert.DeserializeObject<List<Charm>>(Resources.Load<TextAsset>("Charms").text));
+		Container.Bind<CharmManager>().AsSingle();
+		Container.Bind<LootManager>().AsSingle();
+		JsonSerializerSettings typed = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+		foreach (KeyValuePair<Rarity, Loot[]> pool in JsonConvert.DeserializeObject<Dictionary<Rarity, Loot[]>>(Resources.Load<TextAsset>("Loot").text, typed))
+		{
+			foreach (Loot loot in pool.Value)
+			{
+				Container.BindInstance(loot).WithId(pool.Key);
+			}
+		}
 		Container.BindInterfacesAndSelfTo<OneShotOfferManager>().AsSingle();
-		// social
 	}
 
 	// The scene's roots are still inactive while installing, so scene objects are looked up among inactive ones too.
-	private static T InScene<T>() where T : Component
+	private static IEnumerable<T> InScene<T>() where T : Component
 	{
-		return SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<T>(true)).First();
+		return SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(g => g.GetComponentsInChildren<T>(true));
 	}
 }
