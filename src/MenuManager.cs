@@ -55,6 +55,7 @@ public class MenuManager : MonoBehaviourSingleton<MenuManager>
 	public T QueueMenu<T>(bool first = false) where T : Menu
 	{
 		T menu = GetMenu<T>();
+		m_queue.Remove(menu);
 		m_queue.Insert(first ? 0 : m_queue.Count, menu);
 		return menu;
 	}

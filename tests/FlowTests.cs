@@ -400,6 +400,14 @@ public class FlowTests : GameTest
 		Assert.Equal(("Board", 4), (r.sortingLayerName, r.sortingOrder));
 		Engine.Send("Small", "OnAnimationEvent", "0");
 		Assert.False(particles.isPlaying || particles.gameObject.activeSelf);
+		GameObject glow = new GameObject("Glow");
+		glow.transform.SetParent(follow.transform);
+		glow.SetActive(false);
+		Set(go.AddComponent<EnableOnAnimationEvent>(), "_target", follow.transform);
+		Engine.Send("Small", "Enable", "Glow");
+		Assert.True(glow.activeSelf);
+		go.SetActive(false);
+		Assert.False(glow.activeSelf);
 
 		SplineCurve curve = new SplineCurve();
 		curve.ApplyPoints(Vector2.zero, new Vector2(1, 0), new Vector2(2, 1), new Vector2(3, 3));

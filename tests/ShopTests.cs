@@ -223,7 +223,8 @@ public class ShopTests : GameTest
 		int seenOneShot = 0, seenWelcome = 0;
 		for (int map = 0; map < 2; map++)
 		{
-			GameLoop.State = GameState.Map;
+			// Twice in a frame, as the map state and a data sync at start do: each menu is queued once.
+			GameLoop.State = GameLoop.State = GameState.Map;
 			for (int i = 0; i < 3; i++)
 			{
 				Engine.Run(1f);

@@ -173,7 +173,9 @@ namespace UnityEngine
 			object[] args = ps.Length == 0 ? null : new[] { Convert(arg, ps[0].ParameterType) };
 			try
 			{
-				m.Invoke(target, args);
+				// A message method that returns IEnumerator runs as a coroutine, as in Unity.
+				if (m.Invoke(target, args) is IEnumerator routine && target is MonoBehaviour mb)
+					mb.StartCoroutine(routine);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -188,7 +190,7 @@ namespace UnityEngine
 				return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (!(v is string s) || t == typeof(string) || t == typeof(object))
 				return v;
-			return t.IsEnum ? Enum.Parse(t, s) : System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
+			return t.IsEnum ? Enum.Parse(t, s) : typeof(IConvertible).IsAssignableFrom(t) ? System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture) : Newtonsoft.Json.JsonConvert.DeserializeObject(s, t);
 		}
 	}
 }

@@ -13,13 +13,15 @@ namespace UnityEngine
 		static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		static readonly List<Task> s_Pending = new List<Task>();
 		readonly Task m_Task;
+		readonly int m_Frame = Engine.Frame;
 
 		public string url { get; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
 		public int bytesDownloaded => bytes.Length;
-		public bool isDone => m_Task == null || m_Task.IsCompleted;
+		// As in Unity, a request is done on a later frame at the soonest, even when it reads a local file.
+		public bool isDone => Engine.Frame > m_Frame && (m_Task == null || m_Task.IsCompleted);
 		public override bool keepWaiting => !isDone;
 
 		public WWW(string url) : this(url, null, null)
