@@ -187,11 +187,6 @@ public static class GameData
 		SetBool("PremiumCat_" + catName, true, saveNow);
 	}
 
-	public static bool IsPremiumCatUnlocked(string catName)
-	{
-		return GetBool("PremiumCat_" + catName);
-	}
-
 	private static bool GetBool(string key)
 	{
 		return PlayerPrefs.GetInt(key, 0) == 1;

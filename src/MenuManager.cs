@@ -78,9 +78,7 @@ public class MenuManager : MonoBehaviourSingleton<MenuManager>
 		}
 		menu.CloseWindow();
 		menu.gameObject.SetActive(false);
-		m_Overlay.sortingLayerID = m_overlayLayer;
-		Vector3 pos = m_Overlay.transform.localPosition;
-		m_Overlay.transform.localPosition = new Vector3(pos.x, pos.y, m_overlayZ);
+		OverrideOverlaySortingLayer(m_overlayLayer, m_overlayZ);
 		m_Overlay.gameObject.SetActive(m_open.Count > 0);
 	}
 

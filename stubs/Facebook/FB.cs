@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK: app events (recorded in FB.LoggedEvents), log-in, the Graph paths of s_Graph (data files) and app requests.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -82,7 +81,7 @@ namespace Facebook.Unity
 		static JObject Data(string name)
 		{
 			TextAsset file = Resources.Load<TextAsset>("Facebook/" + name);
-			string root = Path.Combine(AppContext.BaseDirectory, "Resources").Replace('\\', '/');
+			string root = Resources.Root.Replace('\\', '/');
 			return file != null ? JObject.Parse(file.text.Replace("{resources}", root)) : null;
 		}
 

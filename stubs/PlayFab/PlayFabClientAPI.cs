@@ -104,7 +104,6 @@ namespace PlayFab
 		static void Save(Dictionary<string, string> accounts)
 		{
 			PlayerPrefs.SetString(c_PrefsKey, JsonConvert.SerializeObject(accounts));
-			PlayerPrefs.Save();
 		}
 
 		static void Send<T>(Func<T> work, Action<T> resultCallback, Action<PlayFabError> errorCallback) =>

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -96,7 +95,6 @@ namespace UnityEngine
 	static class Coroutines
 	{
 		internal static readonly List<Coroutine> s_All = new List<Coroutine>();
-		static readonly Dictionary<Type, PropertyInfo> s_KeepWaiting = new Dictionary<Type, PropertyInfo>();
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -191,13 +189,7 @@ namespace UnityEngine
 				return Time.time >= c.m_Until - 1e-5f;
 			if (w is Coroutine n)
 				return n.m_Done;
-			if (w == null)
-				return true;
-			PropertyInfo p;
-			lock (s_KeepWaiting)
-				if (!s_KeepWaiting.TryGetValue(w.GetType(), out p))
-					s_KeepWaiting[w.GetType()] = p = w.GetType().GetProperty("keepWaiting", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return p == null || !(bool)p.GetValue(w);
+			return true;
 		}
 	}
 }

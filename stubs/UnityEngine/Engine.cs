@@ -184,8 +184,7 @@ namespace UnityEngine
 				return;
 			var comps = new List<Component>();
 			if (isGo)
-				foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
-					comps.AddRange(t.gameObject.m_Components);
+				comps.AddRange(go.GetComponentsInChildren<Component>(true));
 			else if (o is Component c0)
 				comps.Add(c0);
 			foreach (Component c in comps)

@@ -51,10 +51,7 @@ namespace UnityEngine
 		{
 			if (!m_InScene)
 				return;
-			var all = new List<Component>();
-			foreach (Transform t in GetComponentsInChildren<Transform>(true))
-				all.AddRange(t.m_GameObject.m_Components);
-			foreach (Component c in all)
+			foreach (Component c in GetComponentsInChildren<Component>(true))
 				c.Sync();
 		}
 

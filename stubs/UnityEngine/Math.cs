@@ -19,7 +19,6 @@ namespace UnityEngine
 		public Vector2 normalized => magnitude > 1e-5f ? this * (1f / magnitude) : zero;
 
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -54,7 +53,6 @@ namespace UnityEngine
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -92,18 +90,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler(float x, float y, float z) =>
 			AngleAxis(y, Vector3.up) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
-
-		internal Vector3 eulerAngles
-		{
-			get
-			{
-				float sx = 2 * (w * x - y * z);
-				float ex = Math.Abs(sx) >= 1 ? 90 * Math.Sign(sx) : (float)Math.Asin(sx) * Mathf.Rad2Deg;
-				float ey = (float)Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * Mathf.Rad2Deg;
-				float ez = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * Mathf.Rad2Deg;
-				return new Vector3(Mathf.Repeat(ex, 360), Mathf.Repeat(ey, 360), Mathf.Repeat(ez, 360));
-			}
-		}
 
 		internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
@@ -206,12 +192,8 @@ namespace UnityEngine
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0, length);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
 
 		public static float LerpAngle(float a, float b, float t)
 		{

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, true, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays, null);
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, true, null);
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
 			(T)Cloner.Clone(original, parent, true, t =>
@@ -41,23 +40,10 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			var list = new List<T>();
 			foreach (GameObject root in Engine.Roots)
-				foreach (Transform t in root.GetComponentsInChildren<Transform>(false))
-				{
-					if (t.gameObject is T g)
-						list.Add(g);
-					foreach (Component c in t.gameObject.m_Components)
-						if (c is T tc)
-							list.Add(tc);
-				}
-			return list.ToArray();
+				if (root.GetComponentInChildren<T>() is T found)
+					return found;
+			return null;
 		}
 	}
 
@@ -74,14 +60,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.m_Parent)
-				if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T c)
-					return c;
-			return default;
-		}
 
 		internal void Sync()
 		{
@@ -110,7 +88,6 @@ namespace UnityEngine
 		bool m_Enabled = true;
 
 		internal override bool IsOn => m_Enabled;
-		public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
 
 		public bool enabled
 		{
@@ -145,13 +122,13 @@ namespace UnityEngine
 
 	static class Messages
 	{
-		static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> s_Cache = new Dictionary<(Type, string, bool), MethodInfo>();
 
 		internal static MethodInfo Find(Type type, string name, bool withArg)
 		{
 			lock (s_Cache)
 			{
-				if (s_Cache.TryGetValue((type, name + withArg), out MethodInfo m))
+				if (s_Cache.TryGetValue((type, name, withArg), out MethodInfo m))
 					return m;
 				for (Type t = type; m == null && t != null && t != typeof(Object); t = t.BaseType)
 					foreach (MethodInfo c in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -160,7 +137,7 @@ namespace UnityEngine
 							m = c;
 							break;
 						}
-				return s_Cache[(type, name + withArg)] = m;
+				return s_Cache[(type, name, withArg)] = m;
 			}
 		}
 

@@ -20,22 +20,14 @@ namespace UnityEngine
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) => (int?)Get(key, JTokenType.Integer) ?? defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => (float?)Get(key, JTokenType.Float) ?? defaultValue;
 		public static string GetString(string key, string defaultValue = "") => (string)Get(key, JTokenType.String) ?? defaultValue;
 		public static void SetInt(string key, int value) => Set(key, new JValue(value));
-		public static void SetFloat(string key, float value) => Set(key, new JValue((double)value));
 		public static void SetString(string key, string value) => Set(key, new JValue(value ?? ""));
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 
 		public static void DeleteKey(string key)
 		{
 			Prefs.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.RemoveAll();
 			Save();
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the one scene.
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
@@ -7,13 +7,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name => "Main";
 
-		public GameObject[] GetRootGameObjects()
-		{
-			var list = new List<GameObject>();
-			foreach (Transform t in Engine.s_Roots)
-				list.Add(t.gameObject);
-			return list.ToArray();
-		}
+		public GameObject[] GetRootGameObjects() => Engine.Roots.ToArray();
 	}
 
 	public static class SceneManager

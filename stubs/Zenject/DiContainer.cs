@@ -32,10 +32,6 @@ namespace Zenject
 			return new Binder<T>(b);
 		}
 
-		public T Resolve<T>() => (T)Resolve(typeof(T), null, "Resolve");
-
-		public T ResolveId<T>(object id) => (T)Resolve(typeof(T), id, "ResolveId");
-
 		public void Inject(object target)
 		{
 			Type type = target.GetType();
