@@ -33,7 +33,8 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
 		}
 	}
 
-	/// <summary>Loads Resources/Levels/Level{_Level}.json, by default the open level; _OnLoaded runs once the level plays.</summary>
+	/// <summary>Loads Resources/Levels/Level{_Level}.json, by default the open level; _OnLoaded runs once it is loaded.
+	/// A reload after a game over (a retry) waits for Play: the state stays GameOver.</summary>
 	public void LoadLevel(Mode _Mode, int? _Level, Action _OnLoaded)
 	{
 		CurrentMode = _Mode;
@@ -48,7 +49,8 @@ public class LevelManager : MonoBehaviourSingleton<LevelManager>
 		drops.UpdateBlockCountOnBoard(CurrentLevel);
 		GoalManager = new GoalManager(CurrentLevel.Goals);
 		m_RemainingMoves = CurrentLevel.Moves;
-		GameLoop.State = GameState.Playing;
+		if (GameLoop.State != GameState.GameOver)
+			GameLoop.State = GameState.Playing;
 		if (_OnLoaded != null)
 			_OnLoaded();
 	}

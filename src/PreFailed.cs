@@ -84,6 +84,7 @@ public class PreFailed : Menu
     private void InitWindowElements()
     {
         InfiniteLifeContainer.gameObject.SetActive(isInfiniteLifeAvailable);
+        m_PowerUpRoot.SetActive(false);
         duration.text = string.Format(
             I2.Loc.ScriptLocalization.XMins, minutesOfInfiniteLives.ToString());
         m_BuyPrice.text = cost.ToString();

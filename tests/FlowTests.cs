@@ -54,9 +54,16 @@ public class FlowTests : GameTest
 
 		Levels.RemainingMoves = 0;
 		Engine.Step();
+		Assert.True(Active(PF + "/PowerUps"));
 		Engine.Send(PF, "GiveUp");
 		Assert.Equal(GameState.GameOver, GameLoop.State);
 		Assert.Equal(75, InitScript.Coins);
+
+		Engine.Step();
+		Menus.GetMenu<MenuPlay>().OnCloseButtonOrOverlayClicked();
+		NoLives();
+		RunOutOfMoves(1);
+		Assert.Equal((true, false), (Active(PF + "/InfiniteLife"), Active(PF + "/PowerUps")));
 	}
 
 	[Theory]
@@ -180,14 +187,17 @@ public class FlowTests : GameTest
 		Engine.Run(1.5f);
 		Assert.Equal((1, "Challenge", GameState.Playing), (GameData.GetOpenLevel(), GameData.GetOpenLevelType(), GameLoop.State));
 
-		GameLoop.State = GameState.GameOver;
+		Levels.RemainingMoves = 0;
+		Engine.Step();
+		Assert.Equal("25", Text(M + "PreFailedChallenge/Buy/Price"));
+		Engine.Send(M + "PreFailedChallenge", "GiveUp");
 		Engine.Step();
 		Assert.Equal(("Challenge 1", true, true), (Text(Failed + "/m_Level"), Active(Failed + "/m_RestartButton"), Active(Failed + "/m_Failed")));
 		Engine.Send(Failed, "WatchAds");
 		Engine.Run(6f);
 		Assert.Equal(1, GameData.GetLastWatchedVideoCtcSeed());
 		Assert.True(Menus.IsOpen<MenuPlayChallenge>());
-		Assert.Equal(GameState.Playing, GameLoop.State);
+		Assert.Equal(GameState.GameOver, GameLoop.State);
 
 		Engine.Send(Play, "Play");
 		Engine.Run(1.5f);
@@ -227,7 +237,16 @@ public class FlowTests : GameTest
 		Engine.Send(F, "RetryLevel");
 		Engine.Step();
 		Assert.True(Menus.IsOpen<MenuPlayMemoryMode>());
-		Assert.Equal((GameState.Playing, LevelManager.Mode.Memory), (GameLoop.State, Levels.CurrentMode));
+		Assert.Equal((GameState.GameOver, LevelManager.Mode.Memory), (GameLoop.State, Levels.CurrentMode));
+		Menus.GetMenu<MenuPlayMemoryMode>().OnCloseButtonOrOverlayClicked();
+		Assert.Equal(GameState.Map, GameLoop.State);
+
+		Load(2, "Memory");
+		GameLoop.State = GameState.GameOver;
+		Engine.Step();
+		Engine.Send(F, "OnCloseButtonOrOverlayClicked");
+		Engine.Step();
+		Assert.Equal((GameState.Map, false), (GameLoop.State, Menus.IsOpen<MenuPlayMemoryMode>()));
 	}
 
 	[Theory]

@@ -46,6 +46,7 @@ public class MenuFailedMemoryMode : MenuFailed
         // plain dismiss.
         if(retryInMemoryMode)
         {
+            retryInMemoryMode = false;
             // The level is reloaded in the current mode before the play menu is queued.
             LevelManager.Instance.LoadLevel(LevelManager.Instance.CurrentMode, null, null);
             MonoBehaviourSingleton<MenuManager>.Instance.QueueMenu<OBTETEC.MenuPlayMemoryMode>(false);
@@ -59,7 +60,7 @@ public class MenuFailedMemoryMode : MenuFailed
     }
 
     /// <summary>
-    /// The flag is never reset here, so it stays true for every later close of this instance.
+    /// The flag is cleared by the close it causes, so a later plain close goes back to the map.
     /// </summary>
     public void RetryLevel()
     {
