@@ -35,6 +35,8 @@ public class Loot
     {
 
     }
+
+    public Loot Copy() => (Loot)MemberwiseClone();
 }
 
 public class BoosterOrPowerup : Loot

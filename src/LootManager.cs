@@ -63,8 +63,8 @@ public class LootManager
         Loot[] loots = new Loot[count];
         for(int i = 0; i < count; i++)
         {
-            loots[i] = RollForDuplicate(loots);
-            // Overrides the rolled count so each duplicate reward grants exactly one.
+            loots[i] = RollForDuplicate(loots).Copy();
+            // Overrides the count of the copy so each duplicate reward grants exactly one.
             loots[i].Count = 1;
         }
         return loots;

@@ -11,25 +11,6 @@ using UnityEngine.UI;
 using Xunit;
 using Random = UnityEngine.Random;
 
-public class Mailbox : Rewarder
-{
-	public static int[] Order(int n) => GetSortingOrder(n);
-
-	protected override IEnumerator PreClaimAnimation()
-	{
-		yield return null;
-	}
-
-	protected override IEnumerator PostClaimAnimation()
-	{
-		for (int i = 0; i < GetRewardsLength(); i++)
-		{
-			SpawnReward(i);
-			yield return new WaitForSeconds(0.2f);
-		}
-	}
-}
-
 public class RewardsTests : GameTest
 {
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -195,6 +176,16 @@ public class RewardsTests : GameTest
 		Assert.Equal("LevelPegGlowing", Engine.Find("Rewards/Menus/MenuCharmsUpgrade/Card/Pegs/1").GetComponent<Image>().sprite.name);
 	}
 
+	[Fact]
+	public void DupesReward_WithNoEligibleCharmGivesOneOfAPoolEntryAndLeavesThePool()
+	{
+		Level(1);
+		Loot[] pool = new[] { "_commonPool", "_rarePool", "_epicPool" }.SelectMany(n => Get<Loot[]>(Loot, n)).ToArray();
+		int[] counts = pool.Select(l => l.Count).ToArray();
+		Assert.All(Loot.GetDupesReward(3), l => Assert.Equal((1, false), (l.Count, l is CharmLoot)));
+		Assert.Equal(counts, pool.Select(l => l.Count));
+	}
+
 	static void OpenGenericChest(bool onlyShowChest, params RewardStack[] rewards)
 	{
 		GenericChest chest = Menus.GetMenu<GenericChest>();
@@ -248,19 +239,7 @@ public class RewardsTests : GameTest
 	[Fact]
 	public void Rewarder_DealsAFanAfterTheClaimAndGrantsEachReward()
 	{
-		var go = new GameObject("Mailbox");
-		go.SetActive(false);
-		Mailbox box = go.AddComponent<Mailbox>();
-		foreach (FieldInfo f in typeof(Rewarder).GetFields(Fields | BindingFlags.DeclaredOnly).Where(f => f.FieldType == typeof(Button) || f.FieldType == typeof(RectTransform)))
-		{
-			var child = new GameObject(f.Name);
-			RectTransform rt = child.AddComponent<RectTransform>();
-			rt.SetParent(go.transform, false);
-			rt.localPosition = f.Name == "m_cardEndPos" ? Vector3.up * 2 : Vector3.zero;
-			f.SetValue(box, f.FieldType == typeof(Button) ? child.AddComponent<Button>() : rt);
-		}
-		typeof(Rewarder).GetField("m_cardPrefab", Fields).SetValue(box, Resources.Load<ChestCard>("Chest/Card"));
-		typeof(Menu).GetField("_sfxManager", Fields).SetValue(box, UnityEngine.Object.FindObjectOfType<SFXManager>());
+		Mailbox box = Menus.GetMenu<Mailbox>();
 		box.SetRewards(false, RewardStack.MakeCoins(5), RewardStack.MakePowBoost(BoostType.Mouse, 2), RewardStack.MakeCoins(7));
 		Menus.StackMenu(box);
 		Engine.Run(1);
@@ -281,7 +260,7 @@ public class RewardsTests : GameTest
 	[InlineData(5, "2,1,0,1,2")]
 	public void Rewarder_SortingOrderIsLowestInTheMiddle(int cards, string order)
 	{
-		Assert.Equal(order, string.Join(",", Mailbox.Order(cards)));
+		Assert.Equal(order, string.Join(",", (int[])typeof(Rewarder).GetMethod("GetSortingOrder", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { cards })));
 	}
 
 	[Fact]
