@@ -109,7 +109,8 @@ public class InviteFriendsManager : MonoBehaviour
 
 	/// <summary>
 	/// This loads one picture per step and then recurses with the next index. Entries that already
-	/// have a sprite are skipped, and failed downloads are only logged.
+	/// have a sprite are skipped, failed downloads are only logged, and once every entry has been
+	/// tried the window may open.
 	/// </summary>
 	IEnumerator LoadAllPictures(int treated) {
 		// Set by OnDisable so that a stopped chain does not start another download.
@@ -140,6 +141,7 @@ public class InviteFriendsManager : MonoBehaviour
 		}
 		
 		if (treated >= invitableFriendsData.Count) {
+			areEnoughPicturesLoaded = true;
 			yield return null;
 		} else {
 			yield return StartCoroutine (LoadAllPictures (treated + 1));

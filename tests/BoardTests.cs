@@ -234,6 +234,7 @@ public class BoardTests : GameTest
 				Put(col, row, flood, caged ? BlockEffect.Cage : BlockEffect.None);
 		Drops.UpdateBlockCountOnBoard(Levels.CurrentLevel);
 		Assert.Equal(redWeight, Levels.CurrentLevel.BlockGroups[2].Elements[1].RealTimeWeight);
+		Assert.Equal(0, Private<Dictionary<BlockType, int>>(Drops, "m_BlockCountOnBoard")[BlockType.Wild]);
 	}
 
 	[Fact]

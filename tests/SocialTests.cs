@@ -134,16 +134,18 @@ public class SocialTests : GameTest
 		Assert.False(GameData.HasInvitedFriendsToPlay());
 	}
 
-	[Fact]
-	public void EmptyFriendListOpensAnEmptyWindow()
+	[Theory]
+	[InlineData(true, 1)]
+	[InlineData(false, 4)]
+	public void EmptyFriendListOrAMissingPictureStillOpensTheWindow(bool empty, int rows)
 	{
-		File.WriteAllText(s_Friends, "{\"data\":[]}");
+		File.WriteAllText(s_Friends, empty ? "{\"data\":[]}" : m_FriendsText.Replace("AVkT0b2invite.png", "missing.png"));
 		Login();
 		InviteFriendsManager.Instance.ShowInviteWindow();
 		Engine.Run(1f);
 		Assert.True(Menus.IsOpen<InviteFriendsWindow>());
 		Assert.False(Menus.IsOpen<LoadingCat>());
-		Assert.Equal(1, Engine.Find("Social/Menus/InviteFriendsWindow/Content").transform.childCount);
+		Assert.Equal(rows, Engine.Find("Social/Menus/InviteFriendsWindow/Content").transform.childCount);
 	}
 
 	[Fact]

@@ -1,11 +1,12 @@
 namespace OBTETEC
 {
-// Tiers are consecutive after their base; 20..25 are the plain colours; Red..Wild+6 holds caged counts (27..32 unused).
+// Tiers are consecutive after their base; 20..25 are the plain colours and 32 is Wild; caged Red..Wild are counted six
+// types further on, at 26..31 and 38, which no type takes; every block type stays below 150.
 public enum BlockType
 {
 	Empty = 0, Catnip, Luggage, Ice, Tin, Mouse, MouseVertical, Dynamite, Toy1, Toy2, Toy3, Toy4, CartL, CartR, Slot,
-	TikkiMask, AirBalloon, CardDeck, Cannister, Cannister1, Red = 20, Yellow, Blue, Green, Purple, Orange, Wild,
-	YarnBall_Yellow = 33, YarnBall_Red, YarnBall_Blue, YarnBall_Green, YarnBall_Purple, YarnBall_Orange, Catnip_Yellow,
+	TikkiMask, AirBalloon, CardDeck, Cannister, Cannister1, Red = 20, Yellow, Blue, Green, Purple, Orange, Wild = 32,
+	YarnBall_Yellow = 39, YarnBall_Red, YarnBall_Blue, YarnBall_Green, YarnBall_Purple, YarnBall_Orange, Catnip_Yellow,
 	Catnip_Red, Catnip_Blue, Catnip_Green, Catnip_Purple, Catnip_Orange, Bowl_Yellow, Bowl2_Yellow, Bowl3_Yellow,
 	Bowl4_Yellow, Bowl5_Yellow, Bowl_Red, Bowl2_Red, Bowl3_Red, Bowl4_Red, Bowl5_Red, Bowl_Blue, Bowl2_Blue, Bowl3_Blue,
 	Bowl4_Blue, Bowl5_Blue, Bowl_Green, Bowl2_Green, Bowl3_Green, Bowl4_Green, Bowl5_Green, Bowl_Purple, Bowl2_Purple,

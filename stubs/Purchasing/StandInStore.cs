@@ -37,7 +37,7 @@ namespace UnityEngine.Purchasing
 			foreach (ProductDefinition d in definitions)
 				if (products.WithID(d.id) == null)
 				{
-					JToken line = prices[d.id] ?? prices["default"];
+					JToken line = prices[d.id];
 					decimal price = line != null ? (decimal)line["price"] : 0;
 					string currency = (string)line?["currency"] ?? "";
 					string amount = price.ToString("0.00", CultureInfo.InvariantCulture);
