@@ -64,13 +64,6 @@ public static class GameData
 		return PlayerPrefs.GetInt("Stars" + level, 0);
 	}
 
-	public static void SaveLevelResult(int level, int stars)
-	{
-		PlayerPrefs.SetInt("Stars" + level, Mathf.Max(stars, GetStars(level)));
-		PlayerPrefs.SetInt("LastUnlockedLevel", Mathf.Max(level + 1, GetLastUnlockedLevelUnclamped()));
-		PlayerPrefs.Save();
-	}
-
 	public static int GetOpenLevel()
 	{
 		return PlayerPrefs.GetInt("OpenLevel", 1);
@@ -105,12 +98,6 @@ public static class GameData
 	public static SkinType GetSkinType()
 	{
 		return (SkinType)PlayerPrefs.GetInt("SkinType", (int)SkinType.Normal);
-	}
-
-	public static void SetSkin(int skin, SkinType type)
-	{
-		PlayerPrefs.SetInt("Skin", skin);
-		PlayerPrefs.SetInt("SkinType", (int)type);
 	}
 
 	public static bool SetWelcomePackageStartedIfItHasnt()

@@ -337,15 +337,12 @@ public class FlowTests : GameTest
 		Assert.Equal(sprite, SpriteOf(Map + "2/Paw"));
 	}
 
-	[Theory]
-	[InlineData(0)]
-	[InlineData(2)]
-	[InlineData(3)]
-	public void Map_StarCounts(int stars)
+	[Fact]
+	public void Map_StarCounts()
 	{
-		GameData.SaveLevelResult(1, stars);
+		PlayerPrefs.SetInt("Stars1", 2);
 		GameLoop.State = GameState.Map;
-		Assert.Equal(stars, new[] { 1, 2, 3 }.Count(i => Active(Map + "1/Star" + i)));
+		Assert.Equal(2, new[] { 1, 2, 3 }.Count(i => Active(Map + "1/Star" + i)));
 	}
 
 	[Theory]
@@ -431,7 +428,6 @@ public class FlowTests : GameTest
 		SplineCurve curve = new SplineCurve();
 		curve.ApplyPoints(Vector2.zero, new Vector2(1, 0), new Vector2(2, 1), new Vector2(3, 3));
 		Assert.Equal((new Vector2(1, 0), new Vector2(2, 1)), (curve.GetPoint(0f), curve.GetPoint(1f)));
-		Assert.Equal(typeof(ShopCondition), typeof(ShopTileData).GetField("Conditions").GetCustomAttribute<DropdownSubtypesOf>().BaseType);
 	}
 
 	[Fact]

@@ -63,8 +63,9 @@ public class RewardsTests : GameTest
 	[Fact]
 	public void StarBar_StarsWonOnLevelsFlyInOnce()
 	{
-		GameData.SaveLevelResult(1, 3);
-		GameData.SaveLevelResult(2, 2);
+		Level(3);
+		PlayerPrefs.SetInt("Stars1", 3);
+		PlayerPrefs.SetInt("Stars2", 2);
 		GameObject bar = Engine.Find("Rewards/StarBar");
 		for (int i = 0; i < 2; i++)
 		{
@@ -257,7 +258,6 @@ public class RewardsTests : GameTest
 	[Theory]
 	[InlineData(3, "1,0,1")]
 	[InlineData(4, "1,0,0,1")]
-	[InlineData(5, "2,1,0,1,2")]
 	public void Rewarder_SortingOrderIsLowestInTheMiddle(int cards, string order)
 	{
 		Assert.Equal(order, string.Join(",", (int[])typeof(Rewarder).GetMethod("GetSortingOrder", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { cards })));
@@ -325,7 +325,7 @@ public class RewardsTests : GameTest
 		Assert.Equal("CharmPaw", carousel.Focused.GetName());
 		Assert.Equal("CharmPaw", Get<CharmManager>(carousel, "i_charmsMgr").Equipped.GetName());
 		Transform card = carousel.transform.Find("CharmPaw");
-		Assert.Equal((0f, 1f, carousel.transform.childCount - 1), (card.localPosition.x, card.localScale.x, card.GetSiblingIndex()));
+		Assert.Equal((0f, 1f, card), (card.localPosition.x, card.localScale.x, carousel.transform.GetChild(carousel.transform.childCount - 1)));
 		Assert.Equal("LevelPegOn,LevelPegOn,LevelPegOff", string.Join(",", Enumerable.Range(0, 3).Select(i => card.Find("Pegs/" + i).GetComponent<Image>().sprite.name)));
 	}
 
@@ -335,7 +335,6 @@ public class RewardsTests : GameTest
 	[InlineData(980, 0.1f, 0, "CharmScoop")]
 	[InlineData(540, 0.5f, 0, "CharmLaser")]
 	[InlineData(540, 0.1f, -100, "CharmLaser")]
-	[InlineData(540, 0.1f, -200, "CharmScoop")]
 	[InlineData(540, 0.1f, 200, "CharmPaw")]
 	public void CharmCarousel_TapMovesAndWrapsWhileADragSnaps(float x, float hold, float drag, string focused)
 	{

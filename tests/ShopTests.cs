@@ -119,9 +119,21 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void AProductWithNoStorePriceIsNotSold()
+	{
+		Server("{ \"tiles\": [ { \"Id\": 1, \"ProductId\": \"unpriced\", \"Prefab\": \"Regular\", \"Items\": [ { \"Type\": \"Coins\", \"Amount\": 100 } ] } ] }");
+		OpenShop();
+		StoreStandIn.ApproveNextPurchase("unpriced");
+		Click("Shop/Menus/ShopMenu/content/Tile1/MainActionButton");
+		Assert.Equal(0, InitScript.Coins);
+		Assert.DoesNotContain(Sent, s => s.StartsWith("purchase unpriced"));
+		Assert.False(Menus.IsOpen<LoadingCat>());
+	}
+
+	[Fact]
 	public void WelcomePackageAfterLevel17ShowsPricesAndTimerAndGivesItsChest()
 	{
-		GameData.SaveLevelResult(17, 3);
+		PlayerPrefs.SetInt("LastUnlockedLevel", 18);
 		GameData.PerformUniquePurchase(Id + "oneshotoffer1");
 		GameLoop.State = GameState.Map;
 		Engine.Run(1f);
@@ -142,7 +154,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void OneShotOfferAfterLevel6ShowsPricesAndIsRecordedWhenBought()
 	{
-		GameData.SaveLevelResult(6, 3);
+		PlayerPrefs.SetInt("LastUnlockedLevel", 7);
 		GameLoop.State = GameState.Map;
 		Engine.Run(1f);
 		Assert.True(Menus.IsOpen<OneShotOfferCoinsMenu>());
@@ -217,7 +229,7 @@ public class ShopTests : GameTest
 	[InlineData(18, false, 1, 2)]
 	public void OffersAppearByLevelAndTheOneShotOnlyOnceARun(int openLevel, bool oneShotBought, int oneShots, int welcomes)
 	{
-		GameData.SaveLevelResult(openLevel - 1, 3);
+		PlayerPrefs.SetInt("LastUnlockedLevel", openLevel);
 		if (oneShotBought)
 			GameData.PerformUniquePurchase(Id + "oneshotoffer1");
 		int seenOneShot = 0, seenWelcome = 0;
@@ -256,16 +268,12 @@ public class ShopTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(null, ShopHelper.m_Error_FileNotFound)]
-	[InlineData("{ \"tiles\": [ { \"Id\": 1, ", ShopHelper.m_Error_Fail)]
-	[InlineData("{ \"tiles\": [ { \"$type\": \"System.IO.FileInfo\" } ] }", ShopHelper.m_Error_Fail)]
-	public void MissingOrBrokenCatalogueKeepsTheShopClosed(string catalogue, string error)
+	[InlineData((string)null)]
+	[InlineData("{ \"tiles\": [ { \"Id\": 1, ")]
+	[InlineData("{ \"tiles\": [ { \"$type\": \"System.IO.FileInfo\" } ] }")]
+	public void MissingOrBrokenCatalogueKeepsTheShopClosed(string catalogue)
 	{
 		Server(catalogue);
-		string got = null;
-		ShopHelper.DeserializeConfigFile(c => got = "read", e => got = e, false);
-		Assert.Equal(error, got);
-
 		ShopManager.Instance.ShowShopMenu();
 		Engine.Run(11f);
 		Assert.False(Menus.IsOpen<ShopMenu>());

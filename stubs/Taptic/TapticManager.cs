@@ -1,12 +1,12 @@
-// Stand-in for the Taptic plugin: haptic impacts, counted.
+// Stand-in for the Taptic plugin: haptic impacts, which this machine has no device to play.
 namespace TapticPlugin
 {
-	public enum ImpactFeedback { Light, Medium, Heavy }
+	public enum ImpactFeedback { Heavy }
 
 	public static class TapticManager
 	{
-		public static int ImpactCount { get; private set; }
-
-		public static void Impact(ImpactFeedback feedback) => ImpactCount++;
+		public static void Impact(ImpactFeedback feedback)
+		{
+		}
 	}
 }
