@@ -111,7 +111,6 @@ namespace UnityEngine
 
 		List<Transform> Siblings => m_Parent != null ? m_Parent.m_Children : Engine.RootTransforms(m_GameObject.m_InScene);
 
-
 		public void SetSiblingIndex(int index)
 		{
 			List<Transform> s = Siblings;
