@@ -23,7 +23,6 @@ public class DisplayInfiniteLives : MonoBehaviour
 
     private void OnEnable()
     {
-        m_started = false;
         m_Image = GetComponent<Image>();
         m_WaitASec = new WaitForSeconds(1);
         m_Coroutine = StartCoroutine(CheckCoroutine());

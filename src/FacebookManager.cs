@@ -103,7 +103,7 @@ public class FacebookManager : MonoBehaviour
 
 	public static IEnumerator LoadPicture(string url, Action<Sprite> onLoaded)
 	{
-		WWW www = new WWW(url);
+		using WWW www = new WWW(url);
 		yield return www;
 		if (!string.IsNullOrEmpty(www.error))
 		{

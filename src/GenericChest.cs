@@ -230,7 +230,8 @@ public class GenericChest : Menu
     {
         var rewardList = new System.Collections.Generic.List<RewardStack>();
         rewardList.AddRange(rewards);
-        // canShowVideoAds is only ever set true here, so set OnlyShowChest before calling this.
+        // canShowVideoAds is set here for each chest, so set OnlyShowChest before calling this.
+        canShowVideoAds = false;
         if (!OnlyShowChest&&AdsManager.Instance != null && AdsManager.Instance.GetRewardedUnityAdsReady())
         {
 			canShowVideoAds = true;

@@ -84,8 +84,9 @@ public class InviteFriendsManager : MonoBehaviour
 				else if(string.IsNullOrEmpty(result.RawResult)) {
 					Debug.Log("ERROR on InvitableFriendsRequest Result");
 				}
-				// On failure areEnoughPicturesLoaded is not set, so the loading screen is closed
-				// here directly.
+				// On failure areEnoughPicturesLoaded is not set, so the wait for it is stopped and
+				// the loading screen is closed here directly.
+				StopAllCoroutines();
 				MenuManager.Instance.CloseMenu<LoadingCat> ();
 			}
 		});
@@ -137,6 +138,7 @@ public class InviteFriendsManager : MonoBehaviour
 			else {
 				Debug.Log("<color=#ffff00ff>Can't load picture at: </color>" + www.url);
 			}
+			www.Dispose();
 			www = null;
 		}
 		

@@ -40,6 +40,7 @@ public class MenuInfoChallenge : Menu
     {
         if (m_shouldOpenChallenge)
         {
+            m_shouldOpenChallenge = false;
             m_cm.Open();
         }
 

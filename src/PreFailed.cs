@@ -92,6 +92,7 @@ public class PreFailed : Menu
 
     private void InitStreakBonus()
     {
+        InfiniteLifeContainer.gameObject.SetActive(false);
         for (int i = 0; i < m_PowerUps.Length; ++i)
         {
             m_PowerUps[i].SetActive(false);

@@ -110,6 +110,7 @@ public abstract class Rewarder : Menu
         {
             m_claimButton.transform.localScale = Vector3.one;
             m_claimButton.interactable = false;
+            m_claimed = false;
         } 
         yield return StartCoroutine(PreClaimAnimation());
         if (DisplayClaimButton)

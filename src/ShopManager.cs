@@ -124,6 +124,7 @@ public class ShopManager : MonoBehaviour
             if ((DateTime.Now - time).Seconds > 5f)
             {
                 onFailure?.Invoke();
+                www.Dispose();
                 yield break;
             }
 

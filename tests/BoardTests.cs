@@ -137,6 +137,8 @@ public class BoardTests : GameTest
 		GameLoop.State = GameState.Win;
 		GameLoop.State = GameState.Playing;
 		Assert.DoesNotContain(BlockType.Dynamite, Draw(0, 0, 50));
+		GameDirector.Instance.ChangeDropGroup(Levels.CurrentLevel.BlockGroups[0]);
+		Assert.All(Draw(0, 3, 40), t => Assert.Contains(t, new[] { BlockType.Red, BlockType.Blue }));
 	}
 
 	[Fact]
@@ -222,10 +224,10 @@ public class BoardTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(BlockType.Red, false, 9)]
-	[InlineData(BlockType.Yellow, false, 4)]
-	[InlineData(BlockType.Red, true, 4)]
-	public void MostAbundantFreeTypeGetsTheWeightBonus(BlockType flood, bool caged, int redWeight)
+	[InlineData(BlockType.Red, false, 9, 70)]
+	[InlineData(BlockType.Yellow, false, 4, 65)]
+	[InlineData(BlockType.Red, true, 4, 65)]
+	public void MostAbundantFreeTypeGetsTheWeightBonus(BlockType flood, bool caged, int redWeight, int defaultTotal)
 	{
 		Load(1);
 		Levels.RemainingMoves = 5;
@@ -234,6 +236,7 @@ public class BoardTests : GameTest
 				Put(col, row, flood, caged ? BlockEffect.Cage : BlockEffect.None);
 		Drops.UpdateBlockCountOnBoard(Levels.CurrentLevel);
 		Assert.Equal(redWeight, Levels.CurrentLevel.BlockGroups[2].Elements[1].RealTimeWeight);
+		Assert.Equal(defaultTotal, Private<List<int>>(Drops, "DefaultDropGroupWeightList").Last());
 		Assert.Equal(0, Private<Dictionary<BlockType, int>>(Drops, "m_BlockCountOnBoard")[BlockType.Wild]);
 	}
 

@@ -64,6 +64,13 @@ public class FlowTests : GameTest
 		NoLives();
 		RunOutOfMoves(1);
 		Assert.Equal((true, false), (Active(PF + "/InfiniteLife"), Active(PF + "/PowerUps")));
+
+		Engine.Send(PF, "GiveUp");
+		Engine.Step();
+		Menus.GetMenu<MenuPlay>().OnCloseButtonOrOverlayClicked();
+		InitScript.Instance.RestoreLifes(ItemSource.none);
+		RunOutOfMoves(1);
+		Assert.Equal((false, true), (Active(PF + "/InfiniteLife"), Active(PF + "/PowerUps")));
 	}
 
 	[Theory]
@@ -206,6 +213,10 @@ public class FlowTests : GameTest
 		Assert.False(Active(Failed + "/m_RestartButton"));
 		Engine.Send(Failed, "OnCloseButtonOrOverlayClicked");
 		Assert.Equal(GameState.Map, GameLoop.State);
+
+		Menus.StackMenu<MenuInfoChallenge>();
+		Engine.Send(Info.TrimEnd('/'), "OnCloseButtonOrOverlayClicked");
+		Assert.False(Menus.IsOpen<MenuPlayChallenge>());
 	}
 
 	[Fact]
@@ -374,6 +385,10 @@ public class FlowTests : GameTest
 		Image image = Engine.Find("Flow/Map/InfiniteLives").GetComponent<Image>();
 		Assert.False(image.enabled);
 		InitScript.Instance.SetInfiniteLivesEndTime(ItemSource.none, 10);
+		Engine.Run(1.1f);
+		Assert.True(image.enabled);
+		image.gameObject.SetActive(false);
+		image.gameObject.SetActive(true);
 		Engine.Run(1.1f);
 		Assert.True(image.enabled);
 	}

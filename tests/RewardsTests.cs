@@ -168,6 +168,10 @@ public class RewardsTests : GameTest
 	{
 		Level(4);
 		Menus.StackMenu<MenuCharmsDupesReward>();
+		Engine.Step();
+		Menus.CloseMenu(Menus.GetMenu<MenuCharmsDupesReward>());
+		Assert.False(Menus.IsOpen<MenuCharmsDupesReward>());
+		Menus.StackMenu<MenuCharmsDupesReward>();
 		Engine.Run(5);
 		Assert.Equal(3, Cards("MenuCharmsDupesReward/_cardParent").Count(c => c.GetComponent<StarChestCardCharm>() != null));
 		Assert.Equal(3, PlayerPrefs.GetInt("CharmDupes_CharmPaw"));
@@ -217,6 +221,10 @@ public class RewardsTests : GameTest
 		Assert.Equal(1, Enum.GetValues<BoostType>().Sum(InitScript.Instance.GetBoost));
 		Tap();
 		Assert.False(Menus.IsOpen<GenericChest>());
+
+		AdsManager.Instance.ShowAds(RewardedAdsType.GetRandomBooster);
+		OpenGenericChest(false, RewardStack.MakeCoins(5), RewardStack.MakeCoins(6));
+		Assert.Equal(41, InitScript.Coins);
 	}
 
 	[Theory]
@@ -253,6 +261,12 @@ public class RewardsTests : GameTest
 		Assert.Equal(3, cards[1].localPosition.y, 3);
 		Assert.Equal(12, InitScript.Coins);
 		Assert.Equal(2, InitScript.Instance.GetBoost(BoostType.Mouse));
+
+		Menus.CloseMenu(box);
+		box.SetRewards(false, RewardStack.MakeCoins(1));
+		Menus.StackMenu(box);
+		Engine.Run(4);
+		Assert.Equal((0, 12), (box.GetCardsRoot().childCount, InitScript.Coins));
 	}
 
 	[Theory]

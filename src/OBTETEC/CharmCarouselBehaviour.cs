@@ -137,7 +137,7 @@ namespace OBTETEC {
 			Vector3 viewportDistance = eventData.pressEventCamera.ScreenToViewportPoint(eventData.delta);
 			// Viewport x spans 0..1, so scaling by the card count makes a full-width drag cross
 			// roughly every card.
-			dragDelta = viewportDistance.x * m_cards.Length;
+			dragDelta = viewportDistance.x * m_activeCards.Count;
 			// Clamps to two units per inch of pointer travel so a fast drag on a small screen
 			// doesn't overshoot.
 			float maxDelta = Mathf.Abs(eventData.delta.x)/Screen.dpi*2;

@@ -35,11 +35,16 @@ namespace OBTETEC
 		public bool m_Debug = false;
 
 		/// <summary>
-		/// Registers itself as the shared instance and hooks group-weight and game-over events; the
-		/// finalizer removes the same handlers.
+		/// Registers itself as the shared instance and hooks group-weight and game-over events, in place
+		/// of the previous instance's game-over handlers; the finalizer removes the same handlers.
 		/// </summary>
 		public ItemDropManager()
 		{
+			if (Instance != null)
+			{
+				GameLoop.OnWin -= Instance.OnGameOver;
+				GameLoop.OnLose -= Instance.OnGameOver;
+			}
 			Instance = this;
 			GameDirector.Instance.OnBlockGroupWeightsChanged += OnBlockGroupUpdated;
 			GameLoop.OnWin += OnGameOver;
@@ -118,7 +123,7 @@ namespace OBTETEC
 			}
 		}
 
-		private void GenerateWeightList()
+		private void GenerateWeightList(bool _FromRealTimeWeights = false)
 		{
 			if (m_BlockGroupForDrop == null)
 			{
@@ -133,12 +138,13 @@ namespace OBTETEC
 
 			DefaultDropGroupWeightList = new List<int>();
 
-			// Resets every element's real-time weight to its base weight, so the list is built
-			// from base weights.
+			// Resets every element's real-time weight to its base weight, unless the list is rebuilt
+			// from the real-time weights that UpdateBlockCountOnBoard raised.
 			foreach (BlockGroupElement _BlockGroupElement in m_BlockGroupForDrop.Elements)
 			{
-				_BlockGroupElement.RealTimeWeight = _BlockGroupElement.Weight;
-				_TotalWeight += _BlockGroupElement.Weight;
+				if (!_FromRealTimeWeights)
+					_BlockGroupElement.RealTimeWeight = _BlockGroupElement.Weight;
+				_TotalWeight += _BlockGroupElement.RealTimeWeight;
 				DefaultDropGroupWeightList.Add(_TotalWeight);
 			}
 		}
@@ -205,7 +211,7 @@ namespace OBTETEC
 				_Index++;
 			}
 
-			GenerateWeightList();
+			GenerateWeightList(true);
 		}
 
 		public void DebugShowBlockGroupElements(BlockGroup _Group, string strOptionalMessage = null)
@@ -406,11 +412,11 @@ namespace OBTETEC
 						}
 
 						List<int> _CumulativeWeights = ConditionalDropGroupWeightList[_BlockGroupCounter];
-						// Random.Range with ints excludes the upper bound, so the draw is 0 to the
-						// total. With 3, 8, 10: 0-3 gives index 0, 4-8 index 1, 9-10 index 2. An
+						// Random.Range with ints excludes the upper bound, so the draw is 1 to the
+						// total. With 3, 8, 10: 1-3 gives index 0, 4-8 index 1, 9-10 index 2. An
 						// empty pool would throw here.
 						int _MaxWeight = _CumulativeWeights[_CumulativeWeights.Count - 1];
-						int _Weight = UnityEngine.Random.Range(0, _MaxWeight + 1);
+						int _Weight = UnityEngine.Random.Range(1, _MaxWeight + 1);
 
 						int _Index = FindIndex(_CumulativeWeights, _Weight,
 							0, _CumulativeWeights.Count - 1);
@@ -465,7 +471,7 @@ namespace OBTETEC
 			}
 
 			int _MaxNormalWeight = _DefaultBlockGroupCumulativeWeights[_DefaultBlockGroupCumulativeWeights.Count - 1];
-			int _NormalWeight = UnityEngine.Random.Range(0, _MaxNormalWeight + 1);
+			int _NormalWeight = UnityEngine.Random.Range(1, _MaxNormalWeight + 1);
 
 			int _NormalIndex = FindIndex(_DefaultBlockGroupCumulativeWeights, _NormalWeight, 0,
 				_DefaultBlockGroupCumulativeWeights.Count - 1);
@@ -509,6 +515,8 @@ namespace OBTETEC
 				_TotalWeight += _BlockGroupElement.Weight;
 				m_CumulativeWeights.Add(_TotalWeight);
 			}
+
+			GenerateWeightList();
 		}
 
 		/// <summary>
@@ -524,7 +532,7 @@ namespace OBTETEC
 
 			if (_Weight == _Weights[(_StartIndex + _EndIndex) / 2])
 			{
-				return (_StartIndex + _EndIndex) / 2;
+				return _Weights.IndexOf(_Weight);
 			}
 			else if (_Weight < _Weights[(_StartIndex + _EndIndex) / 2])
 			{

@@ -29,11 +29,12 @@ namespace OBTETEC.Charms
         {
             base.CloseWindowInternal();
 
-            // The card loop runs whether or not the coroutine finished, so every slot must hold a
-            // card by this point.
+            // The card loop runs whether or not the coroutine finished, so a slot may still be
+            // empty or hold a card that is already destroyed.
             StopCoroutine(m_corout);
             foreach (StarChestCard card in m_cards)
-                Destroy(card.gameObject);
+                if (card != null)
+                    Destroy(card.gameObject);
         }
 
         /// <summary>
