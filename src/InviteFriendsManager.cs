@@ -186,7 +186,7 @@ public class InviteFriendsManager : MonoBehaviour
 	public void SendInvitations(List<string> selectedFriendsToken) 
 	{
 		Debug.Log("about to INVITE: " + selectedFriendsToken.Count + " friends!");
-		FB.LogAppEvent("fb_mobile_invite",(float)selectedFriendsToken.Count,null);
+		FB.LogAppEvent("fb_mobile_invite",selectedFriendsToken.Count,null);
 		FacebookManager.Instance.SendInvitations(selectedFriendsToken, (IAppRequestResult result) => {
 
 			Debug.Log("INVITED: " + selectedFriendsToken.Count + " friends!");

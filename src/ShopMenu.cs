@@ -182,7 +182,7 @@ public class ShopMenu : Menu
                     // Tiles load by name from Resources/Shop/Tiles; a tile with an empty Prefab
                     // name is not shown.
                     var prefab = Resources.Load<ShopBuyableTile>("Shop/Tiles/" + tile.Prefab);
-                    newTile = (ShopBuyableTile)Instantiate(prefab);
+                    newTile = Instantiate(prefab);
 
                     if (newTile != null)
                     {

@@ -32,7 +32,7 @@ public class BlockSpace
 		Row = _Row;
 		// The position is worked out once from the coordinates. Column and Row are never changed
 		// after this, so Position stays valid for the life of the cell.
-		Position = (Vector3)BoardCoordsToLocalPos(_Column, _Row);
+		Position = BoardCoordsToLocalPos(_Column, _Row);
     }
 
 	public static Pair<int> LocalPosToBoardCoords(Vector2 pos)

@@ -90,7 +90,7 @@ namespace OBTETEC {
 			// cloning.
 			m_cards = new CharmCardBehaviour[m_charms.Count];
 			for (int i=0; i<m_charms.Count; i++) {
-				GameObject go = Instantiate(cardTemplate, transform) as GameObject;
+				GameObject go = Instantiate(cardTemplate, transform);
 				m_cards[i] = go.GetComponent<CharmCardBehaviour>();
 				m_cards[i].name = m_charms[i].GetNameKey();
 			}
