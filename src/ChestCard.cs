@@ -93,8 +93,7 @@ public class ChestCard : MonoBehaviour
 				m_text.enabled = false;
 				m_reward.enabled = false;
 				m_Border.sprite = PremiumCatManager.GetCatSprite(reward.PremiumCat);
-				var _premiumCat = reward.PremiumCat;
-				GameData.UnlockPremiumCat (_premiumCat.ToString (), true);
+				GameData.UnlockPremiumCat (reward.PremiumCat.ToString (), true);
 				MenuManager.Instance.QueueMenu<CatSelectorMenu> ();
 				break;
         }

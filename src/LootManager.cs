@@ -83,9 +83,7 @@ public class LootManager
 
         // If every entry of the chosen pool is ineligible or already drawn, the array is empty and
         // ElementAt throws.
-        Loot result = underPickingProbabilityPool.ElementAt(UnityEngine.Random.Range(0, underPickingProbabilityPool.Length));
-
-        return result;
+        return underPickingProbabilityPool.ElementAt(UnityEngine.Random.Range(0, underPickingProbabilityPool.Length));
     }
 
     private Loot RollForDuplicate(Loot[] previous)

@@ -76,13 +76,12 @@ public abstract class Rewarder : Menu
         card.transform.position = m_cardStartPos.position;
         card.transform.localScale = Vector3.one * 0.5f;
 
-        int temp = i;
         DG.Tweening.Sequence seq = DG.Tweening.DOTween.Sequence();
         seq.Append(card.rectTransform.DOAnchorPos(m_cardPositions[i], m_cardSpeed).SetEase(Ease.OutExpo));
         seq.Join(card.transform.DOScale(1, m_cardSpeed));
         seq.AppendInterval(2);
         if(card.GetType()!=typeof(VideoAdCard))
-        	seq.Append(Turn(card.transform, () => card.OpenReward(m_Rewards[temp])));
+        	seq.Append(Turn(card.transform, () => card.OpenReward(m_Rewards[i])));
         return card;
     }
 
