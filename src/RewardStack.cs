@@ -21,9 +21,9 @@ public struct RewardStack
         var shop = MonoBehaviourSingleton<MenuManager>.Instance.GetMenu<BoostShop>();
 
         // If type 4 (RandomBooster) has no booster left to give, it becomes 10 coins.
-        if (type == 4 && shop.GetAvailableBoosters(false).Length == 0)
+        if (type == (int)RewardType.RandomBooster && shop.GetAvailableBoosters(false).Length == 0)
         {
-            type = 0;
+            type = (int)RewardType.Coins;
             amount = 10;
         }
 

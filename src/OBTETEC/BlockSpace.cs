@@ -466,7 +466,7 @@ public class BlockSpace
 						SpawnBlock(elem.Type, _Effect, elem.BlockIntParameter);
 					}
 					else
-						SpawnBlock((BlockType)Random.Range(20, 26), _Effect, _OptionnalParam);
+						SpawnBlock((BlockType)Random.Range((int)BlockType.Red, (int)BlockType.Orange + 1), _Effect, _OptionnalParam);
 				} break;
 			case BlockType.Catnip:
 				Type = BlockSpaceType.Normal;
