@@ -260,13 +260,13 @@ public class GenericChest : Menu
             int n = Mathf.Min(maxRow, number - nRow * maxRow);
             // Starting angle centres the row: n=3, a=10 gives 10 (10, 0, -10); n=4 gives 15 (15,
             // 5, -5, -15).
-            float temp = dir * (n / 2 * angle - angle * (1 - n % 2) / 2);
+            float currentAngle = dir * (n / 2 * angle - angle * (1 - n % 2) / 2);
             for (int i = 0; i < n; i++)
             {
                 // Integer division: with 2 rows the first row is raised by 2.7 and the second sits
                 // at 0.
-                pos[nRow * maxRow + i] = startPos + (Vector2)(Quaternion.Euler(0, 0, temp) * Vector3.up * distance) + Vector2.up * (float)(nbRow / 2 - nRow) * 2.7f;
-                temp -= angle * dir;
+                pos[nRow * maxRow + i] = startPos + (Vector2)(Quaternion.Euler(0, 0, currentAngle) * Vector3.up * distance) + Vector2.up * (float)(nbRow / 2 - nRow) * 2.7f;
+                currentAngle -= angle * dir;
             }
         }
         return pos;

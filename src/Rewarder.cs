@@ -157,11 +157,11 @@ public abstract class Rewarder : Menu
         float dir = leftToRight ? 1 : -1;
         float distance = Vector2.Distance(startPos, endPos);
         Vector2[] pos = new Vector2[number];
-        float temp = dir * (number / 2 * angle - angle * (1 - number % 2) / 2);
+        float currentAngle = dir * (number / 2 * angle - angle * (1 - number % 2) / 2);
         for (int i = 0; i < number; i++)
         {
-            pos[i] = startPos + (Vector2)(Quaternion.Euler(0, 0, temp) * Vector3.up * distance);
-            temp -= angle * dir;
+            pos[i] = startPos + (Vector2)(Quaternion.Euler(0, 0, currentAngle) * Vector3.up * distance);
+            currentAngle -= angle * dir;
         }
         return pos;
     }

@@ -78,9 +78,9 @@ namespace OBTETEC {
 				int nextLevelCount = charm.GetRequiredBlockCount(charm.GetLevel()+1);
 				// The next-level count differs only if another level exists; equal counts hide the
 				// next-level group.
-				bool wasUpgradedThisLevel = (nextLevelCount!=levelCount);
-				m_triggerBlockNextLevelGroup.gameObject.SetActive(wasUpgradedThisLevel);
-				if (wasUpgradedThisLevel) {
+				bool hasNextLevel = (nextLevelCount!=levelCount);
+				m_triggerBlockNextLevelGroup.gameObject.SetActive(hasNextLevel);
+				if (hasNextLevel) {
 					m_triggerBlockNextLevelCount.text = nextLevelCount.ToString();
 				}
 
@@ -99,9 +99,9 @@ namespace OBTETEC {
 				for(int i = 0; i < m_levelPegs.Length; i++) {
 					// Pegs 0 through the current level are lit; at level 2, pegs 0, 1 and 2 show
 					// LevelPegOn.
-					bool pegIs1to7 = i <= charm.GetLevel();
-					m_levelPegs[i].sprite = (!pegIs1to7 ? LevelPegOff : LevelPegOn);
-					if (pegIs1to7) {
+					bool pegIsLit = i <= charm.GetLevel();
+					m_levelPegs[i].sprite = (!pegIsLit ? LevelPegOff : LevelPegOn);
+					if (pegIsLit) {
 						levelPegToAnimate = m_levelPegs[i];
 					}
 				}

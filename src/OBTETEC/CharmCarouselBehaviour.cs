@@ -185,8 +185,8 @@ namespace OBTETEC {
 			get { return m_activeCharms[m_carousel.Focused]; }
 		}
 
-		public void FocusCharm(OBTETEC.Charms.Charm m_charm) {
-			m_carousel.SetFocused(m_activeCharms.IndexOf(m_charm));
+		public void FocusCharm(OBTETEC.Charms.Charm charm) {
+			m_carousel.SetFocused(m_activeCharms.IndexOf(charm));
 		}
 
 		public Vector3 RefreshCurrentCardOnLevelup() {

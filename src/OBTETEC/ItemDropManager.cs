@@ -14,8 +14,8 @@ namespace OBTETEC
 	{
 
 		/// <summary>
-		/// Board, block-group, cumulative-weight and block-type list fields are assigned nowhere in
-		/// the code shown except by OnBlockGroupUpdated.
+		/// The board field is assigned nowhere; the cumulative-weight and block-type lists are assigned
+		/// only by OnBlockGroupUpdated.
 		/// </summary>
 		private Board m_Board;
 
@@ -331,12 +331,12 @@ namespace OBTETEC
 			{
 				Debug.Log(m_BlockCountOnBoard.Count);
 			}
-			foreach (var VARIABLE in m_BlockCountOnBoard)
+			foreach (var _BlockCount in m_BlockCountOnBoard)
 			{
-				if (VARIABLE.Value > _MostAbundantBlockCount)
+				if (_BlockCount.Value > _MostAbundantBlockCount)
 				{
-					_MostAbundantBlockCount = VARIABLE.Value;
-					_MostAbundantBlock = VARIABLE.Key;
+					_MostAbundantBlockCount = _BlockCount.Value;
+					_MostAbundantBlock = _BlockCount.Key;
 				}
 			}
 
